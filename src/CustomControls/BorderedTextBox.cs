@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using EmailArchive.Helpers.Theme;
 using EmailArchive.Helpers.UI;
+using EmailArchive.Models;
 
 namespace EmailArchive.CustomControls
 {
@@ -55,10 +56,10 @@ namespace EmailArchive.CustomControls
             var officeTheme = OfficeThemeDetector.GetAddinsTheme();
 
             // The palette is chosen once here and kept for the life of the control.
-            switch (officeTheme)
+            switch (officeTheme.Code)
             {
-                case OfficeTheme.Black:
-                case OfficeTheme.DarkGray:
+                case OfficeThemes.BLACK:
+                case OfficeThemes.DARKGREY:
                     normalBorderColor = ColorTranslator.FromHtml("#A19F9D");
                     hoveredBorderColor = ColorTranslator.FromHtml("#F3F2F1");
                     focusedBorderColor = ColorTranslator.FromHtml("#1C92F6");

@@ -48,8 +48,8 @@ namespace EmailArchive.Helpers
                 // value maps to Error.
                 result.Status = isAccepted switch
                 {
-                    "Accept" => UserAccessValidationStatus.Accepted,
-                    "Deny" => UserAccessValidationStatus.Denied,
+                    "Accept" => UserAccessValidationStatus.Valid,
+                    "Deny" => UserAccessValidationStatus.Invalid,
                     _ => UserAccessValidationStatus.Error,
                 };
 

@@ -13,11 +13,9 @@ namespace EmailArchive.Helpers
 	public static class MailHelper
 	{
 		/// <summary>
-		/// One Outlook instance, created through COM, is shared by every method in this class.
+		/// The running Outlook instance that hosts the add-in, shared by every method in this class.
 		/// </summary>
-		private static Application outlookApp = (Application)Activator.CreateInstance(
-					Marshal.GetTypeFromCLSID(new Guid("0006F03A-0000-0000-C000-000000000046"))
-				);
+		private static Application outlookApp => Globals.EmailArchiveAddIn.Application;
 
 		private static string archiveCategoryName = "Archived";
 		private static string archiveErrorMessage = "Error archiving email/s";

@@ -49,6 +49,19 @@ namespace EmailArchive.Helpers
         }
 
         /// <summary>
+        /// Yes/No dialog asked before the first sign-in; only Yes starts it.
+        /// </summary>
+        public static DialogResult ShowSignInPrompt()
+        {
+            return MessageBox.Show(
+                ErrorMessages.SignInRequired,
+                $"{Settings.Default.ApplicationName} - Sign in",
+                MessageBoxButtons.YesNo,
+                MessageBoxIcon.Information
+            );
+        }
+
+        /// <summary>
         /// objectType is inserted into the text as given, so it should be a readable item kind.
         /// </summary>
         public static void ShowInvalidSelectionMessage(string objectType)

@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using EmailArchive.Constants;
 using EmailArchive.CustomControls;
 using EmailArchive.Forms.EmailArchive;
-using EmailArchive.Helpers.Authorization;
-using EmailArchive.Helpers.OutlookSlots;
-using EmailArchive.Helpers.Slots;
 using EmailArchive.Helpers.Theme;
 using EmailArchive.Helpers.UI;
 using EmailArchive.Models;
@@ -90,10 +87,10 @@ namespace EmailArchive.Forms.EmailArchive
             // Only Black and DarkGray map to the dark palette; any other theme value falls back to
             // light. The theme is read once, so a theme change while the dialog is open is not
             // followed.
-            switch (officeTheme)
+            switch (officeTheme.Code)
             {
-                case OfficeTheme.Black:
-                case OfficeTheme.DarkGray:
+                case OfficeThemes.BLACK:
+                case OfficeThemes.DARKGREY:
                     Theme = ThemePalettes.Dark;
                     break;
                 default:
@@ -134,8 +131,15 @@ namespace EmailArchive.Forms.EmailArchive
             // Hooked on the inner TextBox, not the bordered panel, because keyboard focus lands on
             // the inner box.
             ProjectNumberTextBox.TextBox.Enter += projectSearchHandler.ProjectNumberTextBox_OnEnter;
+            ProjectNumberTextBox.TextBox.GotFocus += projectSearchHandler.ProjectNumberTextBox_GotFocus;
+            ProjectNumberTextBox.TextBox.TextChanged += projectSearchHandler.ProjectNumberTextbox_InputChanged;
+            ProjectNumberTextBox.TextBox.KeyDown += projectSearchHandler.ProjectNumberTextBox_OnKeyPress;
             ProjectSearchResultsContainer.MouseMove += projectSearchHandler.ProjectSearchResultsContainer_MouseMove;
             ProjectSearchResultsContainer.DrawItem += projectSearchHandler.ProjectSearchResultsContainer_DrawItem;
+            // Hover only highlights a result; a click picks it.
+            ProjectSearchResultsContainer.Click += projectSearchHandler.ProjectSearchResultsContainer_OnSelection;
+            ProjectSearchResultsContainer.VisibleChanged += projectSearchHandler.ProjectSearchResultsContainer_VisibleChanged;
+            this.MouseClick += EmailArchiveForm_OnMouseClick;
 
             this.ActiveControl = ProjectNumberTextBox.TextBox;
             #endregion
@@ -234,8 +238,8 @@ namespace EmailArchive.Forms.EmailArchive
             this.ArchiveIcon_Dark = new System.Windows.Forms.PictureBox();
             this.CopyIcon_Dark = new System.Windows.Forms.PictureBox();
             this.DeleteIcon_Dark = new System.Windows.Forms.PictureBox();
-            this.ProjectSearchResultsContainer = new EmailArchive.CustomControls.ThemedListBoxWithBorder();
-            this.ProjectNumberTextBox = new EmailArchive.CustomControls.BorderedTextBox();
+            this.ProjectSearchResultsContainer = new global::EmailArchive.CustomControls.ThemedListBoxWithBorder();
+            this.ProjectNumberTextBox = new global::EmailArchive.CustomControls.BorderedTextBox();
             this.ArchiveActionButtonsPanel = new System.Windows.Forms.Panel();
             this.SelectedProjectsPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.FooterBox = new System.Windows.Forms.Panel();
@@ -425,7 +429,7 @@ namespace EmailArchive.Forms.EmailArchive
             // 
             resources.ApplyResources(this.FooterIcon_Light, "FooterIcon_Light");
             this.FooterIcon_Light.BackColor = System.Drawing.Color.Transparent;
-            this.FooterIcon_Light.Image = EmailArchive.Properties.Resources.Light___Footer___Light_Bulb;
+            this.FooterIcon_Light.Image = global::EmailArchive.Properties.Resources.Light___Footer___Light_Bulb;
             this.FooterIcon_Light.Name = "FooterIcon_Light";
             this.FooterIcon_Light.TabStop = false;
             // 
@@ -433,7 +437,7 @@ namespace EmailArchive.Forms.EmailArchive
             // 
             resources.ApplyResources(this.FooterIcon_Dark, "FooterIcon_Dark");
             this.FooterIcon_Dark.BackColor = System.Drawing.Color.Transparent;
-            this.FooterIcon_Dark.Image = EmailArchive.Properties.Resources.Dark___Footer___Light_Bulb;
+            this.FooterIcon_Dark.Image = global::EmailArchive.Properties.Resources.Dark___Footer___Light_Bulb;
             this.FooterIcon_Dark.Name = "FooterIcon_Dark";
             this.FooterIcon_Dark.TabStop = false;
             // 
@@ -471,7 +475,7 @@ namespace EmailArchive.Forms.EmailArchive
             this.MinimizeBox = false;
             this.Name = "EmailArchiveForm";
             this.ShowIcon = false;
-            this.Text = EmailArchive.Properties.Settings.Default.ApplicationName;
+            this.Text = global::EmailArchive.Properties.Settings.Default.ApplicationName;
             ((System.ComponentModel.ISupportInitialize)(this.ArchiveIcon_Light)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.DeleteIcon_Light)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.CopyIcon_Light)).EndInit();
@@ -502,14 +506,14 @@ namespace EmailArchive.Forms.EmailArchive
         private System.Windows.Forms.Label FooterHelpLabel;
         private System.Windows.Forms.Button CancelButton;
         private System.Windows.Forms.PictureBox FooterIcon_Light;
-        private EmailArchive.CustomControls.BorderedTextBox ProjectNumberTextBox;
+        private global::EmailArchive.CustomControls.BorderedTextBox ProjectNumberTextBox;
         private System.Windows.Forms.PictureBox CopyIcon_Dark;
         private System.Windows.Forms.PictureBox DeleteIcon_Dark;
         private System.Windows.Forms.PictureBox FooterIcon_Dark;
         private System.Windows.Forms.PictureBox ArchiveIcon_Dark;
         private System.Windows.Forms.FlowLayoutPanel SelectedProjectsPanel;
         private System.Windows.Forms.LinkLabel SignedInUserLabelWithLink;
-        private EmailArchive.CustomControls.ThemedListBoxWithBorder ProjectSearchResultsContainer;
+        private global::EmailArchive.CustomControls.ThemedListBoxWithBorder ProjectSearchResultsContainer;
         private System.Windows.Forms.Panel ArchiveActionButtonsPanel;
     }
 }

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using EmailArchive.Helpers;
+using Theme = EmailArchive.Helpers.Theme;
 
 namespace EmailArchive.Forms.EmailArchive
 {
