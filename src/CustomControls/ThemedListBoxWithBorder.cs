@@ -68,6 +68,30 @@ namespace EmailArchive.CustomControls
             base.OnPaint(e);
         }
 
+        /// <summary>
+        /// The constructor measures through CreateGraphics, so this control's window exists before
+        /// it has a parent. Mono leaves such a window outside its parent's, where it is never seen;
+        /// adding the control to its parent again once the parent's window exists moves it in.
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            if (Parent != null && !Parent.IsHandleCreated)
+            {
+                Parent.HandleCreated += ReattachToParent;
+            }
+        }
+
+        private void ReattachToParent(object sender, EventArgs e)
+        {
+            var parent = (Control)sender;
+            parent.HandleCreated -= ReattachToParent;
+            int index = parent.Controls.GetChildIndex(this);
+            parent.Controls.Remove(this);
+            parent.Controls.Add(this);
+            parent.Controls.SetChildIndex(this, index);
+        }
+
         protected override void OnResize(EventArgs eventargs)
         {
             base.OnResize(eventargs);

@@ -44,6 +44,7 @@ namespace EmailArchive.Forms.EmailArchive
                     .Concat(new[] { $"and {emails.Count - MaxSummaryLines + 1} more" }).ToList();
 
             var summary = _form.EmailSummaryContentControl;
+            summary.WordWrap = false;
             summary.Text = string.Join("\n", lines);
             summary.Top = _form.EmailSummaryLabelControl.Top;
             summary.Left = _form.EmailSummaryLabelControl.Right;
