@@ -135,7 +135,8 @@ namespace EmailArchive.Tests
                 }
                 else if (form is EmailArchiveForm dialog)
                 {
-                    if (OnDialog != null) DriveDialog(dialog);
+                    // Posted, so that message boxes the handler opens do not wait on this timer tick.
+                    if (OnDialog != null) context.Post(_ => DriveDialog(dialog), null);
                 }
                 else
                 {
@@ -277,6 +278,31 @@ namespace EmailArchive.Tests
         public static void Select(params object[] items)
         {
             Application.ActiveExplorer().Selection = new Selection(items);
+        }
+    }
+
+    /// <summary>Raises a control's own events, as a key press or a click would.</summary>
+    internal static class Input
+    {
+        public static void Press(Control control, Keys key)
+        {
+            Raise(control, "OnKeyDown", new KeyEventArgs(key));
+        }
+
+        public static void Click(Control control)
+        {
+            Raise(control, "OnClick", EventArgs.Empty);
+        }
+
+        public static void MouseMove(Control control, System.Drawing.Point point)
+        {
+            Raise(control, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, point.X, point.Y, 0));
+        }
+
+        public static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null)
+                .Invoke(control, new object[] { e });
         }
     }
 
