@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using EmailArchive.Constants;
@@ -140,12 +141,17 @@ namespace EmailArchive.Tests
                     Assert.Contains("Sign-in was not completed", BrowserPage);
                     Settings.Default["KindeClientId"] = "email-archive-addin";
 
-                    using (var other = new HttpListener())
+                    // Another program holds the redirect port.
+                    var other = new TcpListener(IPAddress.Loopback, new Uri(Settings.Default.KindeRedirectUri).Port);
+                    other.Start();
+                    try
                     {
-                        other.Prefixes.Add(Settings.Default.KindeRedirectUri);
-                        other.Start();
                         Assert.False(await AuthHelper.LoginAsync());
                         Assert.Equal(ErrorMessages.HttpPortInUse, Ui.Messages.Last().Text);
+                    }
+                    finally
+                    {
+                        other.Stop();
                     }
 
                     Assert.Equal(4, Ui.Messages.Count);

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -28,7 +29,7 @@ namespace EmailArchive.Helpers.Auth
                 _listener.Start();
                 _isStarted = true;
             }
-            catch (HttpListenerException ex)
+            catch (Exception ex) when (ex is HttpListenerException || ex is SocketException)
             {
                 // The message names port 54267; it is correct only when the redirect URI uses that
                 // port.
