@@ -19,7 +19,7 @@ namespace EmailArchive.Tests
                 {
                     var mails = Outlook.Mailbox("RE: 10234 drawings", "E5120 fee proposal");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         // The enquiry number finds the job it became.
                         Assert.Equal(new[] { "10299", "10234" }, form.GetProjectsFromListView().Select(p => p.Number));
@@ -30,10 +30,7 @@ namespace EmailArchive.Tests
 
                         form.ArchiveButtonControl.PerformClick();
                         await Ui.WaitFor(() => !form.Visible);
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Equal(2, services.StoredFiles("10234").Length);
                     Assert.Equal(2, services.StoredFiles("10299").Length);
@@ -51,14 +48,11 @@ namespace EmailArchive.Tests
                     var mails = Outlook.Mailbox("Job 10241 site notes");
                     mails[0].Categories = "Red";
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         form.CopyButtonControl.PerformClick();
                         await Ui.WaitFor(() => !form.Visible);
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Single(services.StoredFiles("10241"));
                     Assert.Equal("Red,Archived", mails[0].Categories);
@@ -76,7 +70,7 @@ namespace EmailArchive.Tests
                     var mails = Outlook.Mailbox("No number here");
                     await Outlook.SignIn();
                     Ui.Answer = (caption, text) => DialogResult.No;
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         form.ArchiveButtonControl.PerformClick();
                         await Ui.WaitFor(() => Ui.Messages.Count == 1);
@@ -91,10 +85,7 @@ namespace EmailArchive.Tests
                         Assert.True(form.Visible);
                         Assert.Same(form.ProjectNumberTextBoxControl.TextBox, form.ActiveControl);
                         form.Close();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Empty(services.StoredFiles("10234"));
                     Assert.Null(mails[0].Categories);
@@ -109,15 +100,12 @@ namespace EmailArchive.Tests
                 {
                     var mails = Outlook.Mailbox("No number here");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         form.layoutManager.AddToSelectedProjectNumbers(new Project { Number = "99999", Description = "Not on file" });
                         form.ArchiveButtonControl.PerformClick();
                         await Ui.WaitFor(() => !form.Visible);
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Equal(("Error occured while archiving email/s", "Project number(s) 99999 could not be found."), Ui.Messages.Single());
                     Assert.Same(Inbox, mails[0].Parent);
@@ -133,15 +121,12 @@ namespace EmailArchive.Tests
             {
                 var mails = Outlook.Mailbox("Job 10241 site notes");
                 await Outlook.SignIn();
-                Ui.OnDialog = async form =>
+                await Outlook.ClickArchive(async form =>
                 {
                     services.Dispose();
                     form.ArchiveButtonControl.PerformClick();
                     await Ui.WaitFor(() => Ui.Messages.Count > 0);
-                };
-
-                Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                await Ui.DialogHandled;
+                });
 
                 Assert.Equal("Connection Error", Ui.Messages.Single().Caption);
                 Assert.Same(Inbox, mails[0].Parent);

@@ -27,15 +27,12 @@ namespace EmailArchive.Tests
                 Ui.Run(async () =>
                 {
                     Outlook.Mailbox("RE: 10234 drawings");
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         Assert.Equal("alice@example.com (Example Engineering Pty Ltd) - Sign out", form.SignedInUserLabelWithLinkControl.Text);
                         form.Close();
                         await Task.Yield();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Equal(ErrorMessages.SignInRequired, Ui.Messages.Single().Text);
                     Assert.Contains("You&#39;re signed in", BrowserPage);
@@ -78,16 +75,13 @@ namespace EmailArchive.Tests
             using (var services = new Services())
                 Ui.Run(async () =>
                 {
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         Assert.Equal("Session Expired", Ui.Messages.Single().Caption);
                         Assert.Equal(new[] { "10234" }, form.GetProjectsFromListView().Select(p => p.Number));
                         form.ArchiveButtonControl.PerformClick();
                         await Ui.WaitFor(() => !form.Visible);
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Single(services.StoredFiles("10234"));
                     Assert.False(AuthHelper.TokenInvalidatedAsUnauthorised);
@@ -102,14 +96,12 @@ namespace EmailArchive.Tests
                 {
                     Outlook.Mailbox("RE: 10234 drawings");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         var link = form.SignedInUserLabelWithLinkControl;
                         Input.Raise(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
                         await Ui.WaitFor(() => !form.Visible);
-                    };
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Null(CredentialStore.GetStoredTokens());
                     Assert.False(AuthHelper.CanResumeSession);
@@ -167,15 +159,12 @@ namespace EmailArchive.Tests
                 {
                     Outlook.Mailbox("RE: 10234 drawings");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         Assert.Empty(form.GetProjectsFromListView());
                         form.Close();
                         await Task.Yield();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
 
                     Assert.Equal("Authentication Failed", Ui.Messages.Single().Caption);
                 });

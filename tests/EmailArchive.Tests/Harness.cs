@@ -248,6 +248,14 @@ namespace EmailArchive.Tests
             Assert.True(await AuthHelper.LoginAsync());
         }
 
+        /// <summary>Clicks the ribbon button, and lets the test drive the dialog it opens.</summary>
+        public static Task ClickArchive(Func<EmailArchiveForm, Task> onDialog)
+        {
+            Ui.OnDialog = onDialog;
+            Ribbon.OnArchiveEmail(Button);
+            return Ui.DialogHandled;
+        }
+
         public static MAPIFolder Folder(OlDefaultFolders folder) => Application.Session.GetDefaultFolder(folder);
 
         /// <summary>Empties every folder, signs out and puts these emails in the Inbox, all selected.</summary>

@@ -18,7 +18,7 @@ namespace EmailArchive.Tests
                 {
                     Outlook.Mailbox("No number here");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         var results = form.ProjectSearchResultsContainerControl;
                         var textBox = form.ProjectNumberTextBoxControl.TextBox;
@@ -43,10 +43,7 @@ namespace EmailArchive.Tests
                         Input.Click(list);
                         Assert.Equal(new[] { "10235", "10301" }, Tags(form));
                         form.Close();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
                 });
         }
 
@@ -58,7 +55,7 @@ namespace EmailArchive.Tests
                 {
                     Outlook.Mailbox("No number here");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         var results = form.ProjectSearchResultsContainerControl;
                         var textBox = form.ProjectNumberTextBoxControl.TextBox;
@@ -72,10 +69,7 @@ namespace EmailArchive.Tests
                         Input.Press(textBox, Keys.Enter);
                         Assert.Empty(Tags(form));
                         form.Close();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
                 });
         }
 
@@ -87,7 +81,7 @@ namespace EmailArchive.Tests
                 {
                     Outlook.Mailbox("No number here");
                     await Outlook.SignIn();
-                    Ui.OnDialog = async form =>
+                    await Outlook.ClickArchive(async form =>
                     {
                         int emptyHeight = form.Height;
                         for (int i = 1; i <= 13; i++)
@@ -108,10 +102,7 @@ namespace EmailArchive.Tests
                         Assert.True(form.Height < fullHeight);
                         form.Close();
                         await System.Threading.Tasks.Task.Yield();
-                    };
-
-                    Outlook.Ribbon.OnArchiveEmail(Outlook.Button);
-                    await Ui.DialogHandled;
+                    });
                 });
         }
     }
