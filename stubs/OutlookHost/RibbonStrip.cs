@@ -73,7 +73,7 @@ namespace OutlookHost
             Program.Log("ribbon invalidated: " + Describe());
         }
 
-        /// <summary>E.g. "Quadatix [Archive Email: enabled]", for the log.</summary>
+        /// <summary>E.g. "group [Archive Email: enabled]", for the log.</summary>
         private string Describe() => string.Join(", ", built.Where(b => b.control is GroupBox).Select(b =>
             b.control.Text + " [" + string.Join(", ", b.control.Controls[0].Controls.Cast<Control>()
                 .Select(c => c.Text + ": " + (c.Enabled ? "enabled" : "disabled"))) + "]"));

@@ -35,7 +35,7 @@ namespace EmailArchive.Tests
                     Assert.True(Outlook.Ribbon.GetEnabled(Outlook.Button));
                     Assert.True(Outlook.RibbonUI.Invalidations > 0);
                     Assert.True(EmailArchiveAddIn.CachedVersionCheckResult.IsCompatible);
-                    Assert.Equal("Quadatix", Outlook.Ribbon.GetGroupName(Outlook.Button));
+                    Assert.Equal(Properties.Settings.Default.ApplicationName, Outlook.Ribbon.GetGroupName(Outlook.Button));
                 });
         }
 

@@ -125,7 +125,7 @@ namespace EmailArchive.Tests
 
                     Settings.Default["KindeClientId"] = "";
                     Assert.False(await AuthHelper.LoginAsync());
-                    Assert.Equal("Quadatix - Missing Configuration", Ui.Messages.Last().Caption);
+                    Assert.Equal($"{Settings.Default.ApplicationName} - Missing Configuration", Ui.Messages.Last().Caption);
 
                     Settings.Default["KindeClientId"] = "another-client";
                     Assert.False(await AuthHelper.LoginAsync());
