@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using EmailArchive.Forms.EmailArchive;
 using EmailArchive.Models;
@@ -8,102 +10,96 @@ namespace EmailArchive.Tests
 {
     public class SearchTests
     {
+        /// <summary>Opens the dialog for one email without a project number, signed in.</summary>
+        private static void WithDialog(Func<EmailArchiveForm, Task> onDialog)
+        {
+            using (new Services())
+                Ui.Run(async () =>
+                {
+                    Outlook.Mailbox("No number here");
+                    await Outlook.SignIn();
+                    await Outlook.ClickArchive(onDialog);
+                });
+        }
+
         private static string[] Tags(EmailArchiveForm form) => form.GetProjectsFromListView().Select(p => p.Number).ToArray();
 
         [Fact]
         public void Typing_lists_matches_after_a_pause_and_arrows_enter_or_a_click_add_one()
         {
-            using (new Services())
-                Ui.Run(async () =>
-                {
-                    Outlook.Mailbox("No number here");
-                    await Outlook.SignIn();
-                    await Outlook.ClickArchive(async form =>
-                    {
-                        var results = form.ProjectSearchResultsContainerControl;
-                        var textBox = form.ProjectNumberTextBoxControl.TextBox;
-                        textBox.Focus();
-                        textBox.Text = "102";
-                        Assert.Equal(0, results.Items.Count);
-                        await Ui.WaitFor(() => results.Visible && results.Items.Count > 0);
-                        Assert.Equal(new[] { "10234", "10235", "10241" }, results.Items.Cast<Project>().Select(p => p.Number));
+            WithDialog(async form =>
+            {
+                var results = form.ProjectSearchResultsContainerControl;
+                var textBox = form.ProjectNumberTextBoxControl.TextBox;
+                textBox.Focus();
+                textBox.Text = "102";
+                Assert.Equal(0, results.Items.Count);
+                await Ui.WaitFor(() => results.Visible && results.Items.Count > 0);
+                Assert.Equal(new[] { "10234", "10235", "10241" }, results.Items.Cast<Project>().Select(p => p.Number));
 
-                        Input.Press(textBox, Keys.Down);
-                        Input.Press(textBox, Keys.Enter);
-                        Assert.Equal(new[] { "10235" }, Tags(form));
-                        Assert.Equal("", textBox.Text);
-                        Assert.False(results.Visible);
+                Input.Press(textBox, Keys.Down);
+                Input.Press(textBox, Keys.Enter);
+                Assert.Equal(new[] { "10235" }, Tags(form));
+                Assert.Equal("", textBox.Text);
+                Assert.False(results.Visible);
 
-                        // Hovering only highlights; the click picks.
-                        textBox.Text = "1030";
-                        await Ui.WaitFor(() => results.Visible && results.Items.Count == 2);
-                        var list = (ListBox)results.Controls[0];
-                        Input.MouseMove(list, list.GetItemRectangle(1).Location);
-                        Assert.Equal(new[] { "10235" }, Tags(form));
-                        Input.Click(list);
-                        Assert.Equal(new[] { "10235", "10301" }, Tags(form));
-                        form.Close();
-                    });
-                });
+                // Hovering only highlights; the click picks.
+                textBox.Text = "1030";
+                await Ui.WaitFor(() => results.Visible && results.Items.Count == 2);
+                var list = (ListBox)results.Controls[0];
+                Input.MouseMove(list, list.GetItemRectangle(1).Location);
+                Assert.Equal(new[] { "10235" }, Tags(form));
+                Input.Click(list);
+                Assert.Equal(new[] { "10235", "10301" }, Tags(form));
+                form.Close();
+            });
         }
 
         [Fact]
         public void No_match_shows_no_results_found_which_cannot_be_picked()
         {
-            using (new Services())
-                Ui.Run(async () =>
-                {
-                    Outlook.Mailbox("No number here");
-                    await Outlook.SignIn();
-                    await Outlook.ClickArchive(async form =>
-                    {
-                        var results = form.ProjectSearchResultsContainerControl;
-                        var textBox = form.ProjectNumberTextBoxControl.TextBox;
-                        textBox.Focus();
-                        textBox.Text = "zzz";
-                        await Ui.WaitFor(() => results.Visible && results.Items.Count > 0);
-                        Assert.Equal("No results found", results.Items[0].ToString());
-                        Assert.False(results.Enabled);
+            WithDialog(async form =>
+            {
+                var results = form.ProjectSearchResultsContainerControl;
+                var textBox = form.ProjectNumberTextBoxControl.TextBox;
+                textBox.Focus();
+                textBox.Text = "zzz";
+                await Ui.WaitFor(() => results.Visible && results.Items.Count > 0);
+                Assert.Equal("No results found", results.Items[0].ToString());
+                Assert.False(results.Enabled);
 
-                        Input.Press(textBox, Keys.Down);
-                        Input.Press(textBox, Keys.Enter);
-                        Assert.Empty(Tags(form));
-                        form.Close();
-                    });
-                });
+                Input.Press(textBox, Keys.Down);
+                Input.Press(textBox, Keys.Enter);
+                Assert.Empty(Tags(form));
+                form.Close();
+            });
         }
 
         [Fact]
         public void A_thirteenth_project_is_refused_and_the_cross_removes_a_tag_and_shrinks_the_form()
         {
-            using (new Services())
-                Ui.Run(async () =>
+            WithDialog(async form =>
+            {
+                int emptyHeight = form.Height;
+                for (int i = 1; i <= 13; i++)
+                    form.layoutManager.AddToSelectedProjectNumbers(new Project { Number = $"P{i}", Description = $"Project {i}" });
+
+                Assert.Equal(12, Tags(form).Length);
+                Assert.Contains(Ui.Messages, m => m.Caption == "Maximum project numbers reached");
+                int fullHeight = form.Height;
+                Assert.True(fullHeight > emptyHeight);
+
+                // Twelve tags fill four rows; removing three leaves three rows.
+                for (int i = 0; i < 3; i++)
                 {
-                    Outlook.Mailbox("No number here");
-                    await Outlook.SignIn();
-                    await Outlook.ClickArchive(async form =>
-                    {
-                        int emptyHeight = form.Height;
-                        for (int i = 1; i <= 13; i++)
-                            form.layoutManager.AddToSelectedProjectNumbers(new Project { Number = $"P{i}", Description = $"Project {i}" });
-
-                        Assert.Equal(12, Tags(form).Length);
-                        Assert.Contains(Ui.Messages, m => m.Caption == "Maximum project numbers reached");
-                        int fullHeight = form.Height;
-                        Assert.True(fullHeight > emptyHeight);
-
-                        // Twelve tags fill four rows; removing three leaves three rows.
-                        for (int i = 0; i < 3; i++)
-                        {
-                            var tag = form.SelectedProjectsPanelControl.Controls[9];
-                            Input.Click(tag.Controls.Cast<Control>().Single(c => c.Text == "×"));
-                        }
-                        Assert.Equal(new[] { "P1", "P2", "P3", "P4", "P5", "P6", "P7", "P8", "P9" }, Tags(form));
-                        Assert.True(form.Height < fullHeight);
-                        form.Close();
-                        await System.Threading.Tasks.Task.Yield();
-                    });
-                });
+                    var tag = form.SelectedProjectsPanelControl.Controls[9];
+                    Input.Click(tag.Controls.Cast<Control>().Single(c => c.Text == "×"));
+                }
+                Assert.Equal(new[] { "P1", "P2", "P3", "P4", "P5", "P6", "P7", "P8", "P9" }, Tags(form));
+                Assert.True(form.Height < fullHeight);
+                form.Close();
+                await Task.Yield();
+            });
         }
     }
 }
