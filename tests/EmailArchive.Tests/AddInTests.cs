@@ -115,7 +115,12 @@ namespace EmailArchive.Tests
         [Fact]
         public void The_dialog_follows_the_office_theme_in_the_registry()
         {
-            Registry.ClassesRoot.CreateSubKey(@"Outlook.Application\CurVer").SetValue("", "Outlook.Application.16");
+            // Written out before the form reads it: under Mono the detector's own key handle reads from disk.
+            using (var curVer = Registry.ClassesRoot.CreateSubKey(@"Outlook.Application\CurVer"))
+            {
+                curVer.SetValue("", "Outlook.Application.16");
+                curVer.Flush();
+            }
             using (var common = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Office\16.0\Common"))
                 Ui.Run(() =>
                 {
