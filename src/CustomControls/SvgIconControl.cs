@@ -33,11 +33,13 @@ namespace EmailArchive.CustomControls
         /// </summary>
         public void LoadSvg(string lightPath, string darkPath = null, float padding = 0f)
         {
+            _svgLight?.Dispose();
             _svgLight = new SKSvg();
             _svgLight.Load(lightPath);
 
             if (!string.IsNullOrEmpty(darkPath))
             {
+                _svgDark?.Dispose();
                 _svgDark = new SKSvg();
                 _svgDark.Load(darkPath);
             }
@@ -107,6 +109,16 @@ namespace EmailArchive.CustomControls
             ));
 
             canvas.DrawPicture(svg.Picture, ref matrix);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _svgLight?.Dispose();
+                _svgDark?.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

@@ -86,6 +86,7 @@ namespace EmailArchive.Helpers
 					}
 					catch (System.Exception ex)
 					{
+						DeleteTempFiles(items);
 						archiveResult.Success = false;
 						archiveResult.Message = archiveErrorMessage;
 						return archiveResult;
@@ -95,12 +96,13 @@ namespace EmailArchive.Helpers
 				{
 					archiveResult = await ArchiveHelper.PostEmail(projects, emails.ToArray());
 					// The temp files are removed once the post returns, whether or not the service
-					// reported success.
+					// reported success, and also when encoding or the post throws.
 					DeleteTempFiles(items);
 					return archiveResult;
 				}
 				catch (System.Exception ex)
 				{
+					DeleteTempFiles(items);
 					archiveResult.Success = false;
 					archiveResult.Message = archiveErrorMessage;
 					return archiveResult;
@@ -155,7 +157,7 @@ namespace EmailArchive.Helpers
 					}
 					else
 					{
-						if (mailItem.Categories.IndexOf("Archived") < 0)
+						if (!Array.Exists(mailItem.Categories.Split(','), category => category.Trim() == "Archived"))
 							mailItem.Categories = mailItem.Categories + ",Archived";
 					}
 					// Without Save the category change is not persisted to the mail.
@@ -165,7 +167,7 @@ namespace EmailArchive.Helpers
 				catch (System.Exception ex)
 				{
 					validateResult.Success = false;
-					validateResult.Message = $"{item.Message}\nItem {index + 1}  Archive category failed.  \n{ex.Message}";
+					validateResult.Message = $"{item.Message}\nItem {index}  Archive category failed.  \n{ex.Message}";
 					return validateResult;
 				}
 			}
@@ -258,7 +260,7 @@ namespace EmailArchive.Helpers
 			else
 			{
 				validateResult.Success = false;
-				validateResult.Message = $"Item {index + 1} is not an email, and have not been archived.";
+				validateResult.Message = $"Item {index} is not an email, and have not been archived.";
 			}
 
 			return validateResult;
@@ -305,7 +307,7 @@ namespace EmailArchive.Helpers
 			}
 			catch (System.Exception e)
 			{
-				return e.Message;
+				throw;
 			}
 		}
 

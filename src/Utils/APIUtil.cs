@@ -43,14 +43,13 @@ namespace EmailArchive.Utils
                 // Attach authorization headers/token via CreateHttpClientAsync
                 using (var client = await CreateHttpClientAsync(request.APIKey))
                 {
-                    // The call blocks on .Result inside an async method, so the calling thread
-                    // waits for the response.
-                    using (HttpResponseMessage response = client.GetAsync($"{request.FunctionName}?{parameters}").Result)
+                    // Awaited, so the calling thread stays free while the response is on its way.
+                    using (HttpResponseMessage response = await client.GetAsync($"{request.FunctionName}?{parameters}"))
                     {
                         using (HttpContent respContent = response.Content)
                         {
                             // Read response content and convert to JObject for easier parsing
-                            string result = respContent.ReadAsStringAsync().Result;
+                            string result = await respContent.ReadAsStringAsync();
                             // Any non-JSON body, such as an error page, throws here and surfaces
                             // through the catch as "Error encountered".
                             dynamic azureResponse = JObject.Parse(result);
@@ -93,12 +92,12 @@ namespace EmailArchive.Utils
                     var stringcontent = new StringContent(content, Encoding.UTF8, "application/json");
 
                     //Send the Post request.
-                    using (HttpResponseMessage response = client.PostAsync(request.FunctionName, stringcontent).Result)
+                    using (HttpResponseMessage response = await client.PostAsync(request.FunctionName, stringcontent))
                     {
                         using (HttpContent respContent = response.Content)
                         {
                             // Read response content and convert to JObject for easier parsing
-                            string result = respContent.ReadAsStringAsync().Result;
+                            string result = await respContent.ReadAsStringAsync();
                             dynamic azureResponse = JObject.Parse(result);
 
                             // 🔹 Check if the response indicates unauthorized and clear token
@@ -127,9 +126,9 @@ namespace EmailArchive.Utils
                 // No functions key is passed, but the version header and any bearer token are
                 // still attached.
                 using (var client = await CreateHttpClientAsync(null))
-                using (var response = client.GetAsync("GetMinRequiredVersion").Result)
+                using (var response = await client.GetAsync("GetMinRequiredVersion"))
                 {
-                    var json = response.Content.ReadAsStringAsync().Result;
+                    var json = await response.Content.ReadAsStringAsync();
                     dynamic data = JObject.Parse(json);
 
                     var minVersion = Version.Parse((string)data.minVersion);
@@ -185,7 +184,7 @@ namespace EmailArchive.Utils
 
 		/// <summary>
 		/// The string starts with "&amp;", giving "Function?&amp;projectNumber=...", and the value
-		/// is appended without URL encoding.
+		/// is URL encoded.
 		/// </summary>
 		private static string BuildGetRequestParameters(Body body)
         {
@@ -200,7 +199,7 @@ namespace EmailArchive.Utils
                     break;
                 case "GetProjectNumberRequestBody":
                     var reqGetProjectNumber = (GetProjectNumberRequestBody)body;
-                    sb.Append($"&projectNumber={reqGetProjectNumber.ProjectNumber}");
+                    sb.Append($"&projectNumber={Uri.EscapeDataString(reqGetProjectNumber.ProjectNumber)}");
                     // The limit grows with entries already input, for example a setting of 10 with
                     // 3 existing inputs asks for 13.
                     sb.Append($"&limit={Settings.Default.GetProjectNumberLimit + reqGetProjectNumber.ExistingInputs}");

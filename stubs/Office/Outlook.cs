@@ -1,7 +1,8 @@
 // Stand-in for Microsoft.Office.Interop.Outlook, which NuGet does not serve: the members that the
 // add-in and the Outlook stand-in program call, kept in memory. A mail's categories stay on it,
 // Delete moves it to Deleted Items, Move raises the target folder's ItemAdd, the master category
-// list keeps what Add adds, and SaveAs(..., olMSGUnicode) writes a real .msg file through MsgKit.
+// list keeps what Add adds, and SaveAs(..., olMSGUnicode) writes a real .msg file through MsgKit
+// (an item deleted for good can no longer be saved).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -196,6 +197,7 @@ namespace Microsoft.Office.Interop.Outlook
         public void SaveAs(string Path, object Type)
         {
             if (!(Type is OlSaveAsType.olMSGUnicode)) throw new NotSupportedException($"Save type {Type} is not supported.");
+            if (Parent == null) throw new InvalidOperationException("The item has been moved or deleted.");
             var sender = new MsgKit.Sender(SenderEmailAddress ?? "", SenderName ?? "");
             using (var email = new MsgKit.Email(sender, Subject ?? ""))
             {

@@ -114,6 +114,28 @@ namespace EmailArchive.Tests
         }
 
         [Fact]
+        public void An_email_that_cannot_be_saved_is_not_posted_and_the_error_is_shown()
+        {
+            using (var services = new Services())
+                Ui.Run(async () =>
+                {
+                    var mails = Outlook.Mailbox("Job 10241 site notes");
+                    await Outlook.SignIn();
+                    await Outlook.ClickArchive(async form =>
+                    {
+                        // Deleted for good while the dialog is open, so Outlook can no longer save it.
+                        mails[0].Delete();
+                        mails[0].Delete();
+                        form.ArchiveButtonControl.PerformClick();
+                        await Ui.WaitFor(() => !form.Visible);
+                    });
+
+                    Assert.Equal(("Error occured while archiving email/s", "Error archiving email/s"), Ui.Messages.Single());
+                    Assert.DoesNotContain(services.Log, line => line.Contains("PostEmail"));
+                });
+        }
+
+        [Fact]
         public void A_lost_connection_shows_the_connection_error_and_keeps_the_emails()
         {
             var services = new Services();

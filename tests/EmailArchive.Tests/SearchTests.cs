@@ -1,9 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using EmailArchive.Forms.EmailArchive;
+using EmailArchive.Helpers;
 using EmailArchive.Models;
+using EmailArchive.Properties;
 using Xunit;
 
 namespace EmailArchive.Tests
@@ -36,6 +42,11 @@ namespace EmailArchive.Tests
                 Assert.Equal(0, results.Items.Count);
                 await Ui.WaitFor(() => results.Visible && results.Items.Count > 0);
                 Assert.Equal(new[] { "10234", "10235", "10241" }, results.Items.Cast<Project>().Select(p => p.Number));
+                var list = (ListBox)results.Controls[0];
+                // A row narrower than the list's reserved margin is painted as just "...".
+                using (var bitmap = new Bitmap(60, 30))
+                using (var graphics = Graphics.FromImage(bitmap))
+                    Input.Raise(list, "OnDrawItem", new DrawItemEventArgs(graphics, list.Font, new Rectangle(0, 0, 60, list.ItemHeight), 0, DrawItemState.None));
 
                 Input.Press(textBox, Keys.Down);
                 Input.Press(textBox, Keys.Enter);
@@ -46,13 +57,52 @@ namespace EmailArchive.Tests
                 // Hovering only highlights; the click picks.
                 textBox.Text = "1030";
                 await Ui.WaitFor(() => results.Visible && results.Items.Count == 2);
-                var list = (ListBox)results.Controls[0];
                 Input.MouseMove(list, list.GetItemRectangle(1).Location);
                 Assert.Equal(new[] { "10235" }, Tags(form));
                 Input.Click(list);
                 Assert.Equal(new[] { "10235", "10301" }, Tags(form));
                 form.Close();
             });
+        }
+
+        [Fact]
+        public void A_slow_search_leaves_the_ui_thread_free_until_the_service_answers()
+        {
+            // A service that answers the lookup after a second.
+            var slow = new HttpListener();
+            slow.Prefixes.Add("http://127.0.0.1:7097/api/");
+            slow.Start();
+            Task.Run(async () =>
+            {
+                var context = await slow.GetContextAsync();
+                await Task.Delay(1000);
+                byte[] body = Encoding.UTF8.GetBytes("{'response':{'result':[{'projectNumber':'10234','projectDescription':'Harbour Bridge'}]}}");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            Ui.Run(async () =>
+            {
+                Outlook.Mailbox();
+                string baseUrl = Settings.Default.AzureFunctionsBaseURL;
+                Settings.Default["AzureFunctionsBaseURL"] = "http://127.0.0.1:7097/api/";
+                int ticks = 0;
+                using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+                {
+                    timer.Tick += (s, e) => ticks++;
+                    timer.Start();
+                    try
+                    {
+                        var lookup = await ArchiveHelper.GetProjectNumbers("10234", 0);
+                        Assert.Equal("10234", ((List<Project>)lookup.Result).Single().Number);
+                    }
+                    finally
+                    {
+                        Settings.Default["AzureFunctionsBaseURL"] = baseUrl;
+                    }
+                }
+                Assert.True(ticks > 0, "The UI thread handled no messages while the service answered.");
+            });
+            slow.Close();
         }
 
         [Fact]

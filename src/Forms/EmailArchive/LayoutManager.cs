@@ -255,9 +255,13 @@ namespace EmailArchive.Forms.EmailArchive
 
             removeLabel.Click += (s, e) =>
             {
-                // Removing the whole tag panel takes its labels with it. The tag count then drops
-                // by one before the form is resized.
+                // Removing the whole tag panel takes its labels with it, and they are disposed with
+                // their fonts and tooltip. The tag count then drops by one before the form is resized.
                 _form.SelectedProjectsPanelControl.Controls.Remove(projectPanel); // We remove the panel (which includes remove label + text label)
+                projectPanel.Dispose();
+                label.Font.Dispose();
+                removeLabel.Font.Dispose();
+                toolTip.Dispose();
                 ResizeFormBasedOnProjectCount();
             };
 

@@ -191,6 +191,7 @@ namespace EmailArchive.Forms.EmailArchive
             }
             else if (isNonSelectableItem)  // for No results items
             {
+                font.Dispose();
                 font = new Font("Segoe UI", 10.5f, FontStyle.Italic, GraphicsUnit.Point);
                 foregroundColor = _form.Theme.ListValidationText;
             }
@@ -216,8 +217,9 @@ namespace EmailArchive.Forms.EmailArchive
 
                 // Trims one character at a time until text plus "..." fits within the row width
                 // minus 95 scaled pixels. Measuring uses the selected-projects panel's font, not
-                // the list font, so the fit is approximate.
-                while (textSize + dotSize >= e.Bounds.Width - DisplayHelper.GetScaledPixels(95, _form))
+                // the list font, so the fit is approximate. A row too narrow for even "..." is
+                // left with just the dots.
+                while (data.Length > 0 && textSize + dotSize >= e.Bounds.Width - DisplayHelper.GetScaledPixels(95, _form))
                 {
                     data = data.Substring(0, data.Length - 1);
                     textSize = MeasureText(data);
@@ -236,6 +238,9 @@ namespace EmailArchive.Forms.EmailArchive
             {
                 ControlPaint.DrawFocusRectangle(e.Graphics, e.Bounds, foregroundColor, backgroundColor);
             }
+
+            font.Dispose();
+            brush.Dispose();
         }
 
         internal void ProjectSearchResultsContainer_MouseMove(object sender, MouseEventArgs e)
@@ -325,7 +330,7 @@ namespace EmailArchive.Forms.EmailArchive
                 else if (_form.ProjectSearchResultsContainerControl.Items.Count > 0 &&
                             _form.ProjectSearchResultsContainerControl.Items[0].ToString() != TYPE_ENQUIRY_NUMBER_SUGGESTION_MESSAGE &&
                             _form.ProjectSearchResultsContainerControl.Items[0].ToString() != PROJECT_NUMBER_HELP_TEXT &&
-                            _form.ProjectSearchResultsContainerControl.Items[0].ToString() != PROJECT_NUMBER_HELP_TEXT)
+                            _form.ProjectSearchResultsContainerControl.Items[0].ToString() != NO_RESULT_FOUND_MESSAGE)
                 {
                     // Real results get the first row highlighted so Enter can accept it at once.
                     _form.ProjectSearchResultsContainerControl.SelectionMode = SelectionMode.One;
@@ -358,7 +363,9 @@ namespace EmailArchive.Forms.EmailArchive
         private async Task GenerateProjectNumberOptions(string queryInput)
         {
             OperationResult projectNumberOperationResult = await ArchiveHelper.GetProjectNumbers(queryInput, _form.SelectedProjectsPanelControl.Controls.Count);
-            if (!projectNumberOperationResult.Success)
+            // A lookup that finishes after the text has changed again is dropped, so its results
+            // never replace those of the newer text.
+            if (!projectNumberOperationResult.Success || queryInput != lastProcessedQueryInput)
             {
                 return;
             }

@@ -20,11 +20,12 @@ namespace EmailArchive.Forms.EmailArchive
         }
 
         /// <summary>
-        /// Button handlers are added each time this runs and are never removed, so calling it more
-        /// than once stacks duplicate handlers, including from both themes after a switch.
+        /// The button handlers of both palettes are taken off before the current palette's are
+        /// added, so running this again leaves one set on each button.
         /// </summary>
         internal void ApplyTheme()
         {
+            RemoveActionButtonEvents();
             if (_form.Theme == Theme.ThemePalettes.Light)
             {
                 HandleActionButtonEventsOnLightMode();
@@ -115,6 +116,19 @@ namespace EmailArchive.Forms.EmailArchive
             _form.DeleteButtonControl.MouseEnter += mouseActionHelper.ButtonDark_MouseEnter;
             _form.DeleteButtonControl.MouseLeave += mouseActionHelper.ButtonDark_MouseLeave;
             _form.DeleteButtonControl.Click += mouseActionHelper.ButtonDark_Click;
+        }
+
+        private void RemoveActionButtonEvents()
+        {
+            foreach (Button button in new[] { _form.ArchiveButtonControl, _form.CopyButtonControl, _form.DeleteButtonControl })
+            {
+                button.MouseEnter -= mouseActionHelper.ButtonLight_MouseEnter;
+                button.MouseLeave -= mouseActionHelper.ButtonLight_MouseLeave;
+                button.Click -= mouseActionHelper.ButtonLight_Click;
+                button.MouseEnter -= mouseActionHelper.ButtonDark_MouseEnter;
+                button.MouseLeave -= mouseActionHelper.ButtonDark_MouseLeave;
+                button.Click -= mouseActionHelper.ButtonDark_Click;
+            }
         }
 
         /// <summary>

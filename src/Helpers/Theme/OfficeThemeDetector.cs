@@ -32,20 +32,23 @@ namespace EmailArchive.Helpers.Theme
                     @"\Common");
             // If the version lookup failed it is 0, the path becomes "0.0", the key is not found
             // and the code falls back to 0.
-            RegistryKey registryCommonKey = Registry.CurrentUser.OpenSubKey(officeThemeRegistryKey);
-
-
-            var codeValue = Convert.ToInt32(registryCommonKey?.GetValue("UI Theme", 0));
-            return codeValue;
+            using (RegistryKey registryCommonKey = Registry.CurrentUser.OpenSubKey(officeThemeRegistryKey))
+            {
+                var codeValue = Convert.ToInt32(registryCommonKey?.GetValue("UI Theme", 0));
+                return codeValue;
+            }
         }
 
         private static int GetOfficeVersion() {
             try
             {
                 // Open the Version Key of Outlook in Registry to get the Outlook Version installed
-                RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"Outlook.Application\\CurVer");
-                // Get the version number corresponsing to ProgID key value
-                string version = key.GetValue("").ToString();
+                string version;
+                using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"Outlook.Application\\CurVer"))
+                {
+                    // Get the version number corresponsing to ProgID key value
+                    version = key.GetValue("").ToString();
+                }
                 // Get the Major Version
                 string officeMajorVersion = version.Split('.')[version.Split('.').GetUpperBound(0)];
                 // Return the Major Version
