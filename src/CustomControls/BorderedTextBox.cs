@@ -52,7 +52,7 @@ namespace EmailArchive.CustomControls
             
             this.Controls.Add(this.TextBox);
             
-            // 泅ｨ Detect the theme of the Office application once during initialization
+            // Detect the theme of the Office application once during initialization
             var officeTheme = OfficeThemeDetector.GetAddinsTheme();
 
             // The palette is chosen once here and kept for the life of the control.

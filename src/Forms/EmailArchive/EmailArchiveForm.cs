@@ -68,10 +68,10 @@ namespace EmailArchive.Forms.EmailArchive
         {
             InitializeComponent();
             
-            // 汨 MUST BE FIRST to make sure all components are rendered with scaled padding/size
+            // MUST BE FIRST to make sure all components are rendered with scaled padding/size
             this.PerformAutoScale();
             
-            // 汨 Initialize managers after InitializeComponent() to ensure controls are accessible
+            // Initialize managers after InitializeComponent() to ensure controls are accessible
             layoutManager = new LayoutManager(this);
             // Every manager gets this form instance, so each must be created before any event
             // below can call into it.
@@ -81,7 +81,7 @@ namespace EmailArchive.Forms.EmailArchive
             themeStyler = new ThemeStyler(this);
             modeRenderer = new ModeRenderer(this);
             
-            // 泅ｨ Detect the theme of the Office application once during initialization
+            // Detect the theme of the Office application once during initialization
             var officeTheme = OfficeThemeDetector.GetAddinsTheme();
 
             // Only Black and DarkGray map to the dark palette; any other theme value falls back to
@@ -168,28 +168,28 @@ namespace EmailArchive.Forms.EmailArchive
         /// </summary>
         internal void ArchiveButton_Click(object sender, EventArgs e)
         {
-            // 汨 Delegate email archiving action to EmailArchivingActions
+            // Delegate email archiving action to EmailArchivingActions
             this.ActiveControl = null;
             emailArchivingActions.DoArchiveAndDeleteAction();
         }
 
         internal void CopyButton_Click(object sender, EventArgs e) 
         {
-            // 汨 Delegate copying email action to EmailArchivingActions
+            // Delegate copying email action to EmailArchivingActions
             this.ActiveControl = null;
             emailArchivingActions.DoArchiveButKeepAction();
         }
 
         internal void DeleteButton_Click(object sender, EventArgs e)
         {
-            // 汨 Delegate delete email action to EmailArchivingActions
+            // Delegate delete email action to EmailArchivingActions
             this.ActiveControl = null;
             emailArchivingActions.DoDeleteAction();
         }
 
         internal void SignOutLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            // 汨 Delegate sign out action to SessionManager
+            // Delegate sign out action to SessionManager
             sessionManager.HandleSignOut();
         }
 
