@@ -159,7 +159,7 @@ namespace EmailArchive.CustomControls
             set { textBox = value; }
         }
         
-        public bool FocusedAlaways
+        public bool FocusedAlways
         {
             get { return focusedAlways; }
             set { focusedAlways = value; }

@@ -384,7 +384,7 @@ namespace EmailArchive.Forms.EmailArchive
             this.ProjectNumberTextBox.BackColor = System.Drawing.Color.FromArgb(255, 255, 255);
             resources.ApplyResources(this.ProjectNumberTextBox, "ProjectNumberTextBox");
             this.ProjectNumberTextBox.Font = new System.Drawing.Font("Segoe UI", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
-            this.ProjectNumberTextBox.FocusedAlaways = false;
+            this.ProjectNumberTextBox.FocusedAlways = false;
             this.ProjectNumberTextBox.Name = "ProjectNumberTextBox";
             // 
             // ArchiveActionButtonsPanel
