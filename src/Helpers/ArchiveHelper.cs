@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Contexts;
 using System.Threading.Tasks;
+using EmailArchive.Constants;
 using EmailArchive.Helpers.Auth;
 using EmailArchive.Models;
 using EmailArchive.Models.Auth;
@@ -160,10 +161,7 @@ namespace EmailArchive.Helpers
                     // archived.
                     return new OperationResult
                     {
-                        Message =
-                            "Sorry, but we were unable to complete your archive email request. " +
-                            "Your email has not been archived. Please check your internet connection and try again." +
-                            "\n\nIf you continue to experience this issue, please lodge a support request for further assistance.",
+                        Message = ErrorMessages.ApiFailureMessage,
                         Success = false
                     };
                 }
@@ -180,9 +178,7 @@ namespace EmailArchive.Helpers
             // Reached when the call itself failed, before any reply could be read.
             return new OperationResult
             {
-                Message =
-                    "We are unable to connect to the Quadatix servers right now. Please check your internet connection and try again." +
-                    "\n\nIf you continue to experience this issue, please lodge a support request for further assistance.",
+                Message = ErrorMessages.ApiConnectionErrorMessage,
                 Success = false
             };
         }

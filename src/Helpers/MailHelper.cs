@@ -153,12 +153,12 @@ namespace EmailArchive.Helpers
 					// absent, so archiving the same mail again does not duplicate it.
 					if (mailItem.Categories == null)
 					{
-						mailItem.Categories = "Archived";
+						mailItem.Categories = archiveCategoryName;
 					}
 					else
 					{
-						if (!Array.Exists(mailItem.Categories.Split(','), category => category.Trim() == "Archived"))
-							mailItem.Categories = mailItem.Categories + ",Archived";
+						if (!Array.Exists(mailItem.Categories.Split(','), category => category.Trim() == archiveCategoryName))
+							mailItem.Categories = mailItem.Categories + "," + archiveCategoryName;
 					}
 					// Without Save the category change is not persisted to the mail.
 					mailItem.Save();

@@ -17,7 +17,7 @@ namespace EmailArchive.Helpers
         public static DialogResult ShowMissingAuthenticationSettings()
         {
             return MessageBox.Show(
-                "One or more Kinde authentication settings are missing.\n\nPlease check your configuration.",
+                ErrorMessages.MissingAuthenticationSettings,
                 $"{Settings.Default.ApplicationName} - Missing Configuration",
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Error
@@ -27,7 +27,7 @@ namespace EmailArchive.Helpers
         public static void ShowInvalidUserMessage()
         {
             MessageBox.Show(
-                "Hmm, it looks like you're not set up in Quadatix yet.\n\nAsk your local IT team to check that your account has been created in Quadatix and try again.",
+                ErrorMessages.InvalidUserErrorMessage,
                 "Authentication Failed",
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Warning
@@ -67,7 +67,7 @@ namespace EmailArchive.Helpers
         public static void ShowInvalidSelectionMessage(string objectType)
         {
             MessageBox.Show(
-                $"We're sorry, but you cannot archive {objectType} items.\n\nYou can only archive emails from your mailbox.",
+                string.Format(ErrorMessages.InvalidSelectionErrorMessage, objectType),
                 "Invalid Selection",
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Warning
@@ -77,7 +77,7 @@ namespace EmailArchive.Helpers
         public static void ShowConnectionErrorMessage()
         {
             MessageBox.Show(
-                "We are unable to connect to the Quadatix servers right now. Please check your internet connection and try again.\n\nIf you continue to experience this issue, please lodge a support request for further assistance.",
+                ErrorMessages.ApiConnectionErrorMessage,
                 "Connection Error",
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Warning
