@@ -9,7 +9,6 @@ using EmailArchive.Helpers.Auth;
 using EmailArchive.Models;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Outlook;
-using Application = Microsoft.Office.Interop.Outlook.Application;
 
 namespace EmailArchive
 {

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Remoting.Contexts;
 using System.Threading.Tasks;
 using EmailArchive.Constants;
 using EmailArchive.Helpers.Auth;
@@ -11,15 +9,7 @@ using EmailArchive.Models.Base;
 using EmailArchive.Models.RequestBodies;
 using EmailArchive.Properties;
 using EmailArchive.Utils;
-using Microsoft.Office.Interop.Outlook;
 using Newtonsoft.Json.Linq;
-using SkiaSharp;
-using Attachment = Microsoft.Office.Interop.Outlook.Attachment;
-using Application = Microsoft.Office.Interop.Outlook.Application;
-using Clipboard = System.Windows.Forms.Clipboard;
-using ListBox = System.Windows.Forms.ListBox;
-using OutlookMailItem = Microsoft.Office.Interop.Outlook.MailItem;
-using Response = EmailArchive.Models.Base.Response;
 
 namespace EmailArchive.Helpers
 {

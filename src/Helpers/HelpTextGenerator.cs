@@ -1,6 +1,5 @@
 using EmailArchive.Properties;
 using System;
-using System.Linq;
 
 namespace EmailArchive.Helpers
 {

@@ -7,7 +7,6 @@ namespace EmailArchive.Helpers
 	using System;
 	using System.Collections.Generic;
 	using System.IO;
-	using System.Runtime.InteropServices;
 	using System.Threading.Tasks;
 
 	public static class MailHelper

@@ -1,5 +1,4 @@
 using EmailArchive.Models.Base;
-using Newtonsoft.Json.Linq;
 
 namespace EmailArchive.Models
 {

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using EmailArchive.Constants;
 using EmailArchive.CustomControls;
-using EmailArchive.Forms.EmailArchive;
 using EmailArchive.Helpers.Theme;
-using EmailArchive.Helpers.UI;
 using EmailArchive.Models;
 using EmailArchive.Properties;
 

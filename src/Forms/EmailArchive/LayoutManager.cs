@@ -1,12 +1,10 @@
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using EmailArchive.Helpers;
 using EmailArchive.Helpers.UI;
 using EmailArchive.Models;
 using EmailArchive.Utils;
-using Newtonsoft.Json.Linq;
 
 namespace EmailArchive.Forms.EmailArchive
 {

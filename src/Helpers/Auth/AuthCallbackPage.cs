@@ -1,4 +1,3 @@
-using EmailArchive.Constants;
 using EmailArchive.Properties;
 using System.IO;
 using System.Reflection;

@@ -1,5 +1,4 @@
 using System.Drawing;
-using EmailArchive.Models;
 
 namespace EmailArchive.Helpers.Theme
 {
