@@ -58,7 +58,7 @@ namespace EmailArchive
             {
                 // Any non-mail item in the selection aborts the whole command rather than skipping
                 // it, so a mixed selection archives nothing.
-                if (currentSelectionObject is MailItem mailItem)
+                if (currentSelectionObject is MailItem)
                 {
                     selectedItems.Add(new ArchiveItem { Email = currentSelectionObject });
                 }

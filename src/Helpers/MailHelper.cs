@@ -83,7 +83,7 @@ namespace EmailArchive.Helpers
 						string base64 = EncodeMailItem(item);
 						emails.Add(base64);
 					}
-					catch (System.Exception ex)
+					catch (System.Exception)
 					{
 						DeleteTempFiles(items);
 						archiveResult.Success = false;
@@ -99,7 +99,7 @@ namespace EmailArchive.Helpers
 					DeleteTempFiles(items);
 					return archiveResult;
 				}
-				catch (System.Exception ex)
+				catch (System.Exception)
 				{
 					DeleteTempFiles(items);
 					archiveResult.Success = false;
@@ -138,7 +138,7 @@ namespace EmailArchive.Helpers
 							OlCategoryColor.olCategoryColorDarkGreen,
 							OlCategoryShortcutKey.olCategoryShortcutKeyNone);
 					}
-					catch (System.Exception ex)
+					catch (System.Exception)
 					{
 						validateResult.Success = false;
 						validateResult.Message = categorizeErrorMessage;
@@ -190,7 +190,7 @@ namespace EmailArchive.Helpers
 					mailItem.Delete();
 				}
 			}
-			catch (System.Exception ex)
+			catch (System.Exception)
 			{
 				result.Success = false;
 				result.Message = deleteErrorMessage;
@@ -293,21 +293,14 @@ namespace EmailArchive.Helpers
 		private static string EncodeMailItem(ArchiveItem item)
 		{
 			MailItem mailItem = item.Email as MailItem;
-			try
-			{
-				// A GUID file name keeps the temp files of different items from colliding.
-				string tempFilePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".msg";
-				mailItem.SaveAs(tempFilePath, OlSaveAsType.olMSGUnicode);
-				string base64 = FileUtil.EncodeFileToBase64(tempFilePath);
-				// The path is recorded so that DeleteTempFiles can remove the file later.
-				item.TempFilePath = tempFilePath;
-				item.Base64 = base64;
-				return base64;
-			}
-			catch (System.Exception e)
-			{
-				throw;
-			}
+			// A GUID file name keeps the temp files of different items from colliding.
+			string tempFilePath = Path.GetTempPath() + Guid.NewGuid().ToString() + ".msg";
+			mailItem.SaveAs(tempFilePath, OlSaveAsType.olMSGUnicode);
+			string base64 = FileUtil.EncodeFileToBase64(tempFilePath);
+			// The path is recorded so that DeleteTempFiles can remove the file later.
+			item.TempFilePath = tempFilePath;
+			item.Base64 = base64;
+			return base64;
 		}
 
 		private static void DeleteTempFiles(List<ArchiveItem> items)

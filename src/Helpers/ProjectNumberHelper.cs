@@ -84,7 +84,7 @@ namespace EmailArchive.Helpers
                     else if (inputNoMatch.Contains("E " + projectNumber))
                     {
                         projectNumberFinal = "E" + projectNumber;
-                        inputRemovedMatch = inputNoMatch.Replace("E " + projectNumber, ""); ;
+                        inputRemovedMatch = inputNoMatch.Replace("E " + projectNumber, "");
                     }
                     else if (projectNumber != "E") {
                         inputRemovedMatch = inputNoMatch.Replace(projectNumber, "");

@@ -195,7 +195,6 @@ namespace EmailArchive.Utils
             switch (type)
             {
                 case "GetValidUserRequestBody":
-                    var reqIsValidUser = (GetValidUserRequestBody)body;
                     break;
                 case "GetProjectNumberRequestBody":
                     var reqGetProjectNumber = (GetProjectNumberRequestBody)body;

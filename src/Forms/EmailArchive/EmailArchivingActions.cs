@@ -37,7 +37,7 @@ namespace EmailArchive.Forms.EmailArchive
                 if (await this._form.sessionManager.ValidateUserAccess())
                 {
                     var projects = this._form.GetProjectsFromListView();
-                    if ((projects.Count > 0))
+                    if (projects.Count > 0)
                     {
                         // Default mode works on the emails selected in the mailbox. Otherwise only
                         // the single just-sent email is filed, wrapped in a one-item list.
@@ -95,7 +95,7 @@ namespace EmailArchive.Forms.EmailArchive
                 {
                     var projects = this._form.GetProjectsFromListView();
 
-                    if ((projects.Count > 0))
+                    if (projects.Count > 0)
                     {
                         if(this._form.isOnDefaultMode == true)
                         {

@@ -191,7 +191,6 @@ namespace EmailArchive.Forms.EmailArchive
                 return;
             }
 
-            // Use constants instead of hardcoded values
             int panelHeight = DisplayHelper.GetScaledPixels(ProjectPanelHeight, _form);
             int horizontalGap = DisplayHelper.GetScaledPixels(ProjectPanelHorizontalGap, _form);
             int verticalGap = DisplayHelper.GetScaledPixels(ProjectPanelVerticalGap, _form);

@@ -87,7 +87,7 @@ namespace EmailArchive.Forms.EmailArchive
                 }
                 else if (e.KeyCode == Keys.Tab)
                 {
-                    _form.ActiveControl = e.Shift ? _form.CancelButtonControl : (Control)_form.ArchiveButtonControl;
+                    _form.ActiveControl = e.Shift ? _form.CancelButtonControl : _form.ArchiveButtonControl;
                 }
             }
 
