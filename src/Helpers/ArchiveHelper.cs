@@ -32,9 +32,9 @@ namespace EmailArchive.Helpers
 
             // A status is read from the payload only when the call succeeded and returned a
             // JObject.
-            if (apiResult.Success && apiResult.Response is JObject jObj0)
+            if (apiResult.Success && apiResult.Response is JObject response)
             {
-                string? isAccepted = jObj0["isAccepted"]?.ToString();
+                string? isAccepted = response["isAccepted"]?.ToString();
                 // Matching is exact and case-sensitive; a missing isAccepted key or any other
                 // value maps to Error.
                 result.Status = isAccepted switch

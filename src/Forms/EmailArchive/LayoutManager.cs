@@ -157,11 +157,11 @@ namespace EmailArchive.Forms.EmailArchive
             int listHeight = searchResultListItemCount == 1 ? singleItemResultHeight : _form.ProjectSearchResultsContainerControl.ItemHeight * searchResultListItemCount + DisplayHelper.GetScaledPixels(2, _form);
             _form.ProjectSearchResultsContainerControl.Size = new Size(textBoxWidth, listHeight);
 
-            bool isProjectSearchResultsContainerControlTextBoxFocused = _form.ActiveControl == _form.ProjectNumberTextBoxControl.TextBox;
+            bool isProjectNumberTextBoxFocused = _form.ActiveControl == _form.ProjectNumberTextBoxControl.TextBox;
 
             // The list is only shown while the search text box has focus, so moving focus
             // elsewhere does not pop it open.
-            if (isProjectSearchResultsContainerControlTextBoxFocused)
+            if (isProjectNumberTextBoxFocused)
             {
                 if (!_form.isProjectNumberJustSelected && !(isEmptyInput && isInputJob))
                 {

@@ -204,7 +204,7 @@ namespace EmailArchive.Forms.EmailArchive
 
             DrawItemEventArgs args = new DrawItemEventArgs(e.Graphics, font, e.Bounds, e.Index, state, foregroundColor, backgroundColor);
             args.DrawBackground();
-            Rectangle re = new Rectangle(e.Bounds.X + DisplayHelper.GetScaledPixels(6, _form), e.Bounds.Y + DisplayHelper.GetScaledPixels(2, _form), _form.ProjectSearchResultsContainerControl.Width, _form.ProjectSearchResultsContainerControl.ItemHeight);
+            Rectangle textBounds = new Rectangle(e.Bounds.X + DisplayHelper.GetScaledPixels(6, _form), e.Bounds.Y + DisplayHelper.GetScaledPixels(2, _form), _form.ProjectSearchResultsContainerControl.Width, _form.ProjectSearchResultsContainerControl.ItemHeight);
             System.Drawing.Brush brush = new SolidBrush(foregroundColor);
 
 
@@ -231,7 +231,7 @@ namespace EmailArchive.Forms.EmailArchive
                     data += dots;
                 }
 
-                args.Graphics.DrawString(data, font, brush, re, StringFormat.GenericDefault);
+                args.Graphics.DrawString(data, font, brush, textBounds, StringFormat.GenericDefault);
             }
 
             if (selected && !isNonSelectableItem && (e.State & DrawItemState.Focus) == DrawItemState.Focus)
