@@ -94,17 +94,19 @@ namespace EmailArchive.Helpers
 				try
 				{
 					archiveResult = await ArchiveHelper.PostEmail(projects, emails.ToArray());
-					// The temp files are removed once the post returns, whether or not the service
-					// reported success, and also when encoding or the post throws.
-					DeleteTempFiles(items);
 					return archiveResult;
 				}
 				catch (System.Exception)
 				{
-					DeleteTempFiles(items);
 					archiveResult.Success = false;
 					archiveResult.Message = archiveErrorMessage;
 					return archiveResult;
+				}
+				finally
+				{
+					// The temp files are removed once the post returns, whether or not the service
+					// reported success, and also when the post throws.
+					DeleteTempFiles(items);
 				}
 			}
 			else
