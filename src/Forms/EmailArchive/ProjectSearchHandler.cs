@@ -389,6 +389,10 @@ namespace EmailArchive.Forms.EmailArchive
                     _form.ProjectSearchResultsContainerControl.Items.Add(project);
                 }
 
+                // The list is sized for its new rows before the first is selected. Still sized for
+                // no rows, as an emptied search leaves it, the list would scroll the selected row
+                // out of view.
+                _form.layoutManager.ResizeSearchResultsList();
                 _form.ProjectSearchResultsContainerControl.SelectionMode = SelectionMode.One;
                 curSelIndex = 0;
                 _form.ProjectSearchResultsContainerControl.SelectedIndex = curSelIndex;
