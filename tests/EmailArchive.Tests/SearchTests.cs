@@ -61,33 +61,15 @@ namespace EmailArchive.Tests
                 Assert.Equal(new[] { "10235" }, Tags(form));
                 Input.Click(list);
                 Assert.Equal(new[] { "10235", "10301" }, Tags(form));
-                form.Close();
-            });
-        }
 
-        [Fact]
-        public void After_a_click_picks_the_second_of_two_results_a_one_match_search_is_listed_and_can_be_picked()
-        {
-            WithDialog(async form =>
-            {
-                var results = form.ProjectSearchResultsContainerControl;
-                var textBox = form.ProjectNumberTextBoxControl.TextBox;
-                var list = (ListBox)results.Controls[0];
-                textBox.Focus();
-                textBox.Text = "1023";
-                await Ui.WaitFor(() => results.Visible && results.Items.Count == 2);
-                Input.MouseMove(list, list.GetItemRectangle(1).Location);
-                Input.Click(list);
-                Assert.Equal(new[] { "10235" }, Tags(form));
-                // The emptied box clears the list, which is then sized for no rows.
+                // The emptied box clears the list, which is then sized for no rows; a one-match
+                // search after the click pick is still listed from the top and can be picked.
                 await Ui.WaitFor(() => results.Items.Count == 0);
-
-                textBox.Focus();
                 textBox.Text = "10241";
                 await Ui.WaitFor(() => results.Visible && results.Items.Count == 1, 3000);
                 Assert.Equal(0, list.TopIndex);
                 Input.Press(textBox, Keys.Enter);
-                Assert.Equal(new[] { "10235", "10241" }, Tags(form));
+                Assert.Equal(new[] { "10235", "10301", "10241" }, Tags(form));
                 form.Close();
             });
         }
